@@ -14,8 +14,7 @@ namespace KNmComobWCF
 
         public static void Main(string[] args)
         {
-            Abrir(args[0]);
-            Console.WriteLine("Servidor Kactus en net.tcp://localhost:" + args[0] + "/" + typeof(IAppServiceContract).Name);
+            Console.WriteLine("Servidor Kactus en " + Abrir(args[0]).Description.Endpoints[0].Address);
             Thread.Sleep(Timeout.Infinite);
         }
 
