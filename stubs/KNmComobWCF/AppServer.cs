@@ -21,7 +21,7 @@ namespace KNmComobWCF
         public static ServiceHost Abrir(string pStPuerto)
         {
             var host = new ServiceHost(typeof(AppServer));
-            host.AddServiceEndpoint(typeof(IAppServiceContract), new NetTcpBinding(SecurityMode.None),
+            host.AddServiceEndpoint(typeof(IAppServiceContract), new NetTcpBinding(SecurityMode.Transport),
                 "net.tcp://localhost:" + pStPuerto + "/" + typeof(IAppServiceContract).Name);
             host.Open();
             return host;

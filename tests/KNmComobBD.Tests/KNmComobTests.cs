@@ -137,9 +137,6 @@ namespace KNmComobBD.Tests
             g_kactus.ProgramLogin(new Object[] { "ana" }, out pDataOUT, out pStError);
             ((Midas.IAppServer)g_kactus).AS_ApplyUpdates("Pedidos", new byte[] { 4 }, -1, out ErrorCount, ref OwnerData);
             ReabrirServidor();
-            Assert.Equal(0, g_kactus.EjecutarSQL(new Object[] { "select 1" }, out pDataOUT, out pStError));
-            Assert.Equal(new Object[] { "select 1" }, (Object[])pDataOUT);
-            ReabrirServidor();
             Assert.Equal(new byte[] { 4 }, ((Midas.IAppServer)g_kactus).AS_GetRecords("Pedidos", -1, out RecsOut, 0, "", ref Params, ref OwnerData));
         }
 
@@ -147,10 +144,29 @@ namespace KNmComobBD.Tests
         public void SesionPerdida_ConLoginFallido_LanzaElErrorDelLogin()
         {
             Object pDataOUT; string pStError;
+            int RecsOut;
+            object OwnerData = null, Params = DBNull.Value;
             g_kactus.ProgramLogin(new Object[] { "" }, out pDataOUT, out pStError);
             ReabrirServidor();
-            var ex = Assert.Throws<COMException>(() => g_kactus.EjecutarSQL(new Object[] { "select 1" }, out pDataOUT, out pStError));
+            var ex = Assert.Throws<COMException>(() => ((Midas.IAppServer)g_kactus).AS_GetRecords("Pedidos", -1, out RecsOut, 0, "", ref Params, ref OwnerData));
             Assert.Equal("Usuario no informado", ex.Message);
+        }
+
+        [Fact]
+        public void TiempoAgotado_NoRepiteAS_ApplyUpdatesNiEjecutarSQL()
+        {
+            Object pDataOUT; string pStError;
+            int ErrorCount;
+            object OwnerData = null;
+            g_kactus.ProgramLogin(new Object[] { "ana" }, out pDataOUT, out pStError);
+            ReabrirServidor();
+            var ex = Assert.Throws<COMException>(() => g_kactus.EjecutarSQL(new Object[] { "insert" }, out pDataOUT, out pStError));
+            Assert.StartsWith("System.TimeoutException", ex.Message);
+            g_kactus.Set_Appserver("localhost", g_puerto);
+            g_kactus.ProgramLogin(new Object[] { "ana" }, out pDataOUT, out pStError);
+            ReabrirServidor();
+            ex = Assert.Throws<COMException>(() => ((Midas.IAppServer)g_kactus).AS_ApplyUpdates("Pedidos", new byte[] { 4 }, -1, out ErrorCount, ref OwnerData));
+            Assert.StartsWith("System.TimeoutException", ex.Message);
         }
 
         [Fact]

@@ -62,18 +62,9 @@ namespace KNmComobBD
                     return (myResult);
                 }
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
-                InicializaServer();
-                myResult = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (myResult == null)
-                {
-                    return (DBNull.Value);
-                }
-                else
-                {
-                    return (myResult);
-                }
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -495,14 +486,9 @@ namespace KNmComobBD
                 return result;
                 
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
-                InicializaServer();
-
-                pData = (Object[])pDataIN;
-                result = com.EjecutarSQL(pData, out pDataout, out pStError);
-                pDataOUT = pDataout; //salida
-                return result;
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

@@ -8,7 +8,7 @@ namespace KactusDiscovery
 
         public ServiceWrapper(string pStServidor, string pStPuerto)
         {
-            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
+            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport),
                 new EndpointAddress("net.tcp://" + pStServidor + ":" + pStPuerto + "/" + typeof(T).Name));
             Channel = factory.CreateChannel();
         }
