@@ -14,15 +14,15 @@ namespace KNmComobBD
         private Object g_data_in;
         private Object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_puerto;
 
         public KNmComob()
         { }
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
@@ -251,11 +251,11 @@ namespace KNmComobBD
         }
         #endregion
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            var serviceWrapper = new KactusDiscovery.ServiceWrapper<IAppServiceContract>(valueA, valueB);
+            g_servidor = pStServidor;
+            g_puerto = pStPuerto;
+            var serviceWrapper = new KactusDiscovery.ServiceWrapper<IAppServiceContract>(pStServidor, pStPuerto);
             com = serviceWrapper.Channel;
         }
 
