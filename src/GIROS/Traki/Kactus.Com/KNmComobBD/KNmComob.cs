@@ -412,9 +412,7 @@ namespace KNmComobBD
             {
                 Object[] pData;
                 pData = (Object[])pDataIN;
-                int result;
-                result = com.GenerarRMT(pData);
-                return result; //salida
+                return com.GenerarRMT(pData); //salida
             }
             catch (FaultException ex)
             {
